@@ -30,7 +30,7 @@ public static class Scenes
 		return found.click != null;
 	}
 
-	static GameObject Obj (string name, Vector3 position = default, string tag = "Untagged", string layer = "Default", Transform parent = null)
+	public static GameObject Obj (string name, Vector3 position = default, string tag = "Untagged", string layer = "Default", Transform parent = null)
 	{
 		var g = new GameObject (name) { tag = tag, layer = LayerMask.NameToLayer (layer) };
 		g.transform.position = position;
@@ -38,15 +38,15 @@ public static class Scenes
 		return g;
 	}
 
-	static T With<T> (GameObject g, Action<T> setup = null) where T : Component
+	public static T With<T> (GameObject g, Action<T> setup = null) where T : Component
 	{
 		var c = g.AddComponent<T> ();
 		setup?.Invoke (c);
 		return c;
 	}
 
-	static AudioClip Clip (string name, float seconds = 0.5f) => AudioClip.Create (name, (int)(seconds * 8000), 1, 8000, false);
-	static AudioClip[] Clips (params string[] names) => names.Select (n => Clip (n)).ToArray ();
+	public static AudioClip Clip (string name, float seconds = 0.5f) => AudioClip.Create (name, (int)(seconds * 8000), 1, 8000, false);
+	public static AudioClip[] Clips (params string[] names) => names.Select (n => Clip (n)).ToArray ();
 	static GameObject Panel (string name, Color color, bool active = true)
 	{
 		var g = Obj (name);
@@ -77,7 +77,7 @@ public static class Scenes
 		cam.transform.rotation = Quaternion.Euler (90, 0, 0);
 		With<Camera> (cam);
 	}
-	static GameObject Box (string name, Vector3 position, Vector3 size, string tag = "Untagged", string layer = "Default", bool trigger = false)
+	public static GameObject Box (string name, Vector3 position, Vector3 size, string tag = "Untagged", string layer = "Default", bool trigger = false)
 	{
 		var g = Obj (name, position, tag, layer);
 		With<BoxCollider> (g, b => { b.size = size; b.isTrigger = trigger; });

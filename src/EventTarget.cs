@@ -29,6 +29,9 @@ public class EventTarget : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		HitPositionChangeChk ();
+		Move ();
+		Animating ();
 	}
 	void HitPositionChangeChk(){
 		if(hitPosition.transform.position != beforeHitPosition){

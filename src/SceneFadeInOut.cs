@@ -213,7 +213,7 @@ public class SceneFadeInOut : MonoBehaviour {
 			
 			Singleton<DataManager>.Instance.GameClear(Singleton<DataManager>.Instance.nowStage, playTime);
 			if(Singleton<DataManager>.Instance.demoIs){
-				if(Singleton<DataManager>.Instance.nowStage == 6){
+				if(Singleton<DataManager>.Instance.nowStage == Singleton<DataManager>.Instance.stageList.Count - 1){
 					Application.LoadLevel("Scene_Menu");
 				} else {
 					Singleton<DataManager>.Instance.nowStage++;

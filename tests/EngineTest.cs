@@ -24,6 +24,33 @@ public abstract class EngineTest : IDisposable
 	}
 
 	protected static DataManager Data => Singleton<DataManager>.Instance;
+	protected static GameObject Player => GameObject.FindWithTag ("Player");
+	protected static GameController Game => Find<GameController> ();
+	protected static T Find<T> () where T : UnityEngine.Object => (T)UnityEngine.Object.FindObjectOfType (typeof (T));
+
+	/// <summary>Loads a scene of the example host, as the game reaches it.</summary>
+	protected static void Load (string scene, int nowStage = 0)
+	{
+		Scenes.Register ();
+		Data.nowStage = nowStage;
+		Engine.Load (scene);
+	}
+
+	/// <summary>Adds objects to the running scene; their Awake runs once all are built.</summary>
+	protected static T Build<T> (Func<T> builder)
+	{
+		T made = default;
+		Engine.Build (() => made = builder ());
+		return made;
+	}
+
+	protected static void Tap (float x, float y)
+	{
+		Input.Press (new Vector2 (x, y));
+		Run (1 / 30f);
+		Input.Release ();
+		Run (1 / 30f);
+	}
 
 	protected static void Run (float seconds)
 	{
@@ -31,4 +58,5 @@ public abstract class EngineTest : IDisposable
 	}
 
 	protected static bool Traced (string text) => Engine.Trace.Any (l => l.Contains (text));
+	protected static int Count (string text) => Engine.Trace.Count (l => l.Contains (text));
 }
