@@ -114,6 +114,7 @@ namespace UnityEngine
 			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1;
 			Application.loadedLevelName = null;
 			Input.Clear ();
+			QualitySettings.SetQualityLevel (0, true);
 			Physics.contacts.Clear ();
 			UI.Graphic.tweens.Clear ();
 			Social.Active = null;

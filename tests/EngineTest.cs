@@ -58,5 +58,7 @@ public abstract class EngineTest : IDisposable
 	}
 
 	protected static bool Traced (string text) => Engine.Trace.Any (l => l.Contains (text));
+	protected static void Near (Vector3 expected, Vector3 actual, float tolerance = 0.05f) =>
+		Assert.True (Vector3.Distance (expected, actual) < tolerance, $"expected {expected}, got {actual}");
 	protected static int Count (string text) => Engine.Trace.Count (l => l.Contains (text));
 }
