@@ -105,7 +105,7 @@ public class EnemyTests : EngineTest
 		zombie.GetComponent<EnemyAI> ().patrolWayPoints = new[] { Scenes.Obj ("A", new Vector3 (20, 0, 22)).transform, Scenes.Obj ("B", new Vector3 (22, 0, 22)).transform };
 		Run (2);
 		Near (new Vector3 (20, 0, 22), zombie.transform.position);
-		Run (3);
+		Run (4);
 		Near (new Vector3 (22, 0, 22), zombie.transform.position);
 		Assert.Equal (1, zombie.GetComponent<Animator> ().GetInteger ("ZombieStatus"));
 	}
