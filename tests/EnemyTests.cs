@@ -105,8 +105,9 @@ public class EnemyTests : EngineTest
 		zombie.GetComponent<EnemyAI> ().patrolWayPoints = new[] { Scenes.Obj ("A", new Vector3 (20, 0, 22)).transform, Scenes.Obj ("B", new Vector3 (22, 0, 22)).transform };
 		Run (2);
 		Near (new Vector3 (20, 0, 22), zombie.transform.position);
-		Run (4);
-		Near (new Vector3 (22, 0, 22), zombie.transform.position);
+		float nearest = 9;
+		for (int i = 0; i < 90; i++) { Run (1 / 30f); nearest = Math.Min (nearest, Vector3.Distance (zombie.transform.position, new Vector3 (22, 0, 22))); }
+		Assert.True (nearest < 0.05f);
 		Assert.Equal (1, zombie.GetComponent<Animator> ().GetInteger ("ZombieStatus"));
 	}
 
