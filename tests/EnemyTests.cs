@@ -7,16 +7,6 @@ public class EnemyTests : EngineTest
 {
 	static PlayerMove Move => Player.GetComponent<PlayerMove> ();
 
-	/// <summary>The plain stage after the player's intro walk: the player stands at (0, 0, 1.5) facing +z,
-	/// no longer turned by the pointer.</summary>
-	static void Stage ()
-	{
-		Load ("Stage_1", 1);
-		Run (4);
-		Move.enabled = false;
-		Player.transform.rotation = Quaternion.identity;
-	}
-
 	static GameObject Zombie (Vector3 at, Vector3 facing, params Type[] scripts) => Build (() => {
 		var z = Scenes.Box ("Zombie", at, new Vector3 (0.6f, 2, 0.6f), "Enemy");
 		z.transform.rotation = Quaternion.LookRotation (facing);

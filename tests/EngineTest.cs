@@ -36,6 +36,16 @@ public abstract class EngineTest : IDisposable
 		Engine.Load (scene);
 	}
 
+	/// <summary>The plain stage after the player's intro walk: the player stands at (0, 0, 1.5) facing +z,
+	/// no longer turned by the pointer.</summary>
+	protected static void Stage ()
+	{
+		Load ("Stage_1", 1);
+		Run (4);
+		Player.GetComponent<PlayerMove> ().enabled = false;
+		Player.transform.rotation = Quaternion.identity;
+	}
+
 	/// <summary>Adds objects to the running scene; their Awake runs once all are built.</summary>
 	protected static T Build<T> (Func<T> builder)
 	{
