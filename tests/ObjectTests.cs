@@ -159,7 +159,7 @@ public class ObjectTests : EngineTest
 		Assert.Same (mesh, parent.GetComponent<MeshCollider> ().sharedMesh);
 		Assert.Same (target, parent.GetComponent<Renderer> ().sharedMaterial);
 		Assert.True (parent.activeSelf);
-		Assert.Empty (parent.GetComponentsInChildren<MeshFilter> ().Where (f => f.gameObject != parent));
+		Assert.DoesNotContain (parent.GetComponentsInChildren<MeshFilter> (), f => f.gameObject != parent);
 	}
 
 	[Fact]
