@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static Vector2 operator / (Vector2 a, float d) => new Vector2 (a.x / d, a.y / d);
 		public static implicit operator Vector3 (Vector2 v) => new Vector3 (v.x, v.y, 0);
 		public static implicit operator Vector2 (Vector3 v) => new Vector2 (v.x, v.y);
-		public override string ToString () => $"({x:F1}, {y:F1})";
+		public override string ToString () => FormattableString.Invariant ($"({x:F1}, {y:F1})");
 	}
 
 	public struct Vector3
@@ -74,7 +74,7 @@ namespace UnityEngine
 		public static bool operator != (Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals (object o) => o is Vector3 v && x.Equals (v.x) && y.Equals (v.y) && z.Equals (v.z);
 		public override int GetHashCode () => HashCode.Combine (x, y, z);
-		public override string ToString () => $"({x:F1}, {y:F1}, {z:F1})";
+		public override string ToString () => FormattableString.Invariant ($"({x:F1}, {y:F1}, {z:F1})");
 	}
 
 	public struct Quaternion
@@ -111,7 +111,7 @@ namespace UnityEngine
 		{
 			float d = (float)(rad * 180.0 / Math.PI) % 360f;
 			if (d < 0) d += 360f;
-			return d >= 360f ? 0 : d;
+			return d >= 360f || d == 0 ? 0 : d;
 		}
 
 		public static Quaternion LookRotation (Vector3 forward) => LookRotation (forward, Vector3.up);
@@ -174,7 +174,7 @@ namespace UnityEngine
 		public static bool operator != (Quaternion a, Quaternion b) => !(a == b);
 		public override bool Equals (object o) => o is Quaternion q && x.Equals (q.x) && y.Equals (q.y) && z.Equals (q.z) && w.Equals (q.w);
 		public override int GetHashCode () => HashCode.Combine (x, y, z, w);
-		public override string ToString () => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
+		public override string ToString () => FormattableString.Invariant ($"({x:F1}, {y:F1}, {z:F1}, {w:F1})");
 	}
 
 	public struct Matrix4x4
@@ -199,7 +199,7 @@ namespace UnityEngine
 			t = Mathf.Clamp01 (t);
 			return new Color (x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
-		public override string ToString () => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+		public override string ToString () => FormattableString.Invariant ($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 	}
 
 	public static class Mathf

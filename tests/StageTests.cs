@@ -194,8 +194,13 @@ public class StageTests : EngineTest
 		Tap (at.x, at.y);
 		Tap (at.x, at.y);
 		Assert.True (Move.isRunState);
+		AssertWalkStopsWhen (() => Game.stageClear = true);
+	}
+
+	static void AssertWalkStopsWhen (System.Action end)
+	{
 		Run (0.5f);
-		Game.stageClear = true;
+		end ();
 		Run (0.1f);
 		var stopped = Player.transform.position;
 		Run (0.5f);
@@ -218,12 +223,7 @@ public class StageTests : EngineTest
 		Load ("Stage_1", 1);
 		Run (4);
 		Tap (640, 700);
-		Run (0.5f);
-		Game.life = false;
-		Run (0.1f);
-		var stopped = Player.transform.position;
-		Run (0.5f);
-		Near (stopped, Player.transform.position);
+		AssertWalkStopsWhen (() => Game.life = false);
 	}
 
 	[Fact]
