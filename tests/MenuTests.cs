@@ -9,7 +9,11 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void J01_TitleMenu ()
 	{
+		SaveProgress (4, 3);
+		Data.clearStage = 1;
 		Load ("Scene_Menu");
+		Run (1 / 30f);
+		Assert.Equal (4, Data.clearStage);
 		var menu = Find<StartFunc> ();
 		var fader = menu.fader.GetComponent<Image> ();
 		Run (1.1f);
@@ -153,6 +157,11 @@ public class MenuTests : EngineTest
 		Scenes.Click ("staff");
 		Run (1 / 30f);
 		Assert.Equal ("Stage_38", Application.loadedLevelName);
+
+		Engine.Reset ();
+		Load ("Stage");
+		Scenes.Click ("exit");
+		Assert.True (Engine.QuitRequested);
 	}
 
 	[Fact]
