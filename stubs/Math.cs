@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3 (float x, float y) : this (x, y, 0) { }
 		public static Vector3 zero => new Vector3 (0, 0, 0);
 		public static Vector3 one => new Vector3 (1, 1, 1);
 		public static Vector3 up => new Vector3 (0, 1, 0);
@@ -174,14 +173,12 @@ namespace UnityEngine
 		public static bool operator != (Quaternion a, Quaternion b) => !(a == b);
 		public override bool Equals (object o) => o is Quaternion q && x.Equals (q.x) && y.Equals (q.y) && z.Equals (q.z) && w.Equals (q.w);
 		public override int GetHashCode () => HashCode.Combine (x, y, z, w);
-		public override string ToString () => FormattableString.Invariant ($"({x:F1}, {y:F1}, {z:F1}, {w:F1})");
 	}
 
 	public struct Matrix4x4
 	{
 		Vector3 position, scale;
 		Quaternion rotation;
-		public static Matrix4x4 identity => TRS (Vector3.zero, Quaternion.identity, Vector3.one);
 		public static Matrix4x4 TRS (Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { position = pos, rotation = q, scale = s };
 		public Vector3 MultiplyPoint (Vector3 p) => position + rotation * Vector3.Scale (scale, p);
 	}
@@ -199,7 +196,6 @@ namespace UnityEngine
 			t = Mathf.Clamp01 (t);
 			return new Color (x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
-		public override string ToString () => FormattableString.Invariant ($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 	}
 
 	public static class Mathf
@@ -213,7 +209,6 @@ namespace UnityEngine
 	{
 		internal static System.Random source = new System.Random ();
 		public static int Range (int min, int max) => max <= min ? min : source.Next (min, max);
-		public static float Range (float min, float max) => min + (float)source.NextDouble () * (max - min);
 	}
 
 	public struct Bounds
@@ -224,13 +219,11 @@ namespace UnityEngine
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Intersects (Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
-		public override string ToString () => $"Center: {center}, Extents: {extents}";
 	}
 
 	public struct Ray
 	{
 		public Vector3 origin, direction;
 		public Ray (Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint (float d) => origin + direction * d;
 	}
 }

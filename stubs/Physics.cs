@@ -38,7 +38,7 @@ namespace UnityEngine
 		internal override Bounds? LocalBounds => sharedMesh?.bounds;
 	}
 
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
 
 	public class Rigidbody : Component
 	{
@@ -53,14 +53,12 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider.transform;
 	}
 
 	public class Collision
 	{
 		public Collider collider;
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 		public Rigidbody rigidbody => collider.GetComponent<Rigidbody> ();
 	}
 

@@ -207,7 +207,6 @@ namespace UnityEngine
 		internal override void OnEnabled () { if (playOnAwake && clip != null) Play (); }
 		public void Play () { if (clip != null) Sound (clip, volume); }
 		public void PlayOneShot (AudioClip c, float volumeScale) => Sound (c, volumeScale);
-		public void PlayOneShot (AudioClip c) => Sound (c, 1);
 		public void Stop () => until = -1;
 		public void Pause () => until = -1;
 
