@@ -73,7 +73,9 @@ public class StageTests : EngineTest
 	[Fact]
 	public void J13_DeathAndRetry ()
 	{
+		Run (5);
 		Load ("Stage_1", 1);
+		float loaded = Time.time;
 		Run (8.5f);
 		Player.transform.position = new Vector3 (2, 0, 3);
 		Game.life = false;
@@ -82,8 +84,8 @@ public class StageTests : EngineTest
 		Run (4.3f);
 		Assert.True (Fader.color.r > 0.5f && Fader.color.g == 0);
 		Assert.Equal (1, Count ("[load] Stage_1"));
-		Run (4);
-		Assert.True (Traced ("[analytics] 1 StageFail") && Traced ("positionX=2 positionZ=3"));
+		for (int frame = 0; frame < 120 && !Traced ("StageFail"); frame++) Run (1 / 30f);
+		Assert.True (Traced ($"[analytics] 1 StageFail playTime={(int)(Time.time - loaded)} positionX=2 positionZ=3"));
 		Assert.Equal (2, Count ("[load] Stage_1"));
 	}
 
