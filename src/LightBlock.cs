@@ -133,7 +133,7 @@ public class LightBlock : MonoBehaviour
 			RaycastHit m_hit;//レイを飛ばす
 
 			// Rays start 2.5 units above this object.
-			if (Physics.Raycast (this.transform.position + this.transform.up * 2.5f, direction, out m_hit, 1 << LayerMask.NameToLayer("Stage"))) {
+			if (Physics.Raycast (this.transform.position + this.transform.up * 2.5f, direction, out m_hit, direction.magnitude, 1 << LayerMask.NameToLayer("Stage"))) {
 				//もしなにかに違ったなら、xyz情報を登録
 				newVert.pos = m_hit.point;
 			}
@@ -144,8 +144,11 @@ public class LightBlock : MonoBehaviour
 				newVert.endpoint = true;
 			}
 				
-			// The mesh is drawn in this object's local space, so the points are converted here.
-			newVert.pos = this.transform.InverseTransformPoint(newVert.pos);
+			// The mesh is drawn in this object's local space, so the hit points are converted here.
+			if(!newVert.endpoint)
+			{
+				newVert.pos = this.transform.InverseTransformPoint(newVert.pos);
+			}
 
 			if(!(newVert.pos.Equals(Vector3.zero)))
 			{

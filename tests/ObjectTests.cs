@@ -112,7 +112,7 @@ public class ObjectTests : EngineTest
 	{
 		Data.lightMax = lightMax;
 		return Build (() => {
-			Scenes.Box ("Wall", new Vector3 (0, 3, 5), new Vector3 (60, 6, 1));
+			Scenes.Box ("Wall", new Vector3 (0, 3, 5), new Vector3 (60, 6, 1), layer: "Stage");
 			var l = Scenes.Obj ("LightBlock");
 			Scenes.With<LightBlock> (l, b => b.lightMaterial = new Material (Shader.Find ("Light")));
 			return l.GetComponent<LightBlock> ();
@@ -134,6 +134,13 @@ public class ObjectTests : EngineTest
 		Run (1 / 30f);
 		Assert.Equal (24, block.allVertices.Count);
 		Assert.Equal (72, mesh.triangles.Length);
+		// Rays pass what is not on the Stage layer, and reach 13 units: from 13.5 away nothing is lit.
+		Build (() => Scenes.Box ("Crate", new Vector3 (0, 3, 2), new Vector3 (2, 2, 2)));
+		Run (1 / 30f);
+		Assert.All (block.allVertices, v => Assert.Equal (4.5f, v.pos.z, 3));
+		block.transform.position = new Vector3 (0, 0, -9);
+		Run (1 / 30f);
+		Assert.Empty (block.allVertices);
 	}
 
 	[Fact]
