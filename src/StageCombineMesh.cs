@@ -24,8 +24,8 @@ public class StageCombineMesh : MonoBehaviour {
     for(int i = 0; i < meshFilters.Length;i++){
       if(meshFilter != meshFilters[i]) {
         combine[i].mesh = meshFilters[i].sharedMesh;
-        // The children's world matrices are baked into the merged vertices.
-        combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+        // The children's matrices, relative to this object, are baked into the merged vertices.
+        combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
       }
 
       //子オブジェクトを非表示に

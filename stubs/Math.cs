@@ -177,10 +177,14 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		Vector3 position, scale;
-		Quaternion rotation;
-		public static Matrix4x4 TRS (Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { position = pos, rotation = q, scale = s };
-		public Vector3 MultiplyPoint (Vector3 p) => position + rotation * Vector3.Scale (scale, p);
+		// An affine matrix by its columns: where the x, y and z axes go, and the translation.
+		Vector3 cx, cy, cz, t;
+		public static Matrix4x4 TRS (Vector3 pos, Quaternion q, Vector3 s) =>
+			new Matrix4x4 { cx = q * Vector3.right * s.x, cy = q * Vector3.up * s.y, cz = q * Vector3.forward * s.z, t = pos };
+		Vector3 Linear (Vector3 v) => cx * v.x + cy * v.y + cz * v.z;
+		public Vector3 MultiplyPoint (Vector3 p) => Linear (p) + t;
+		public static Matrix4x4 operator * (Matrix4x4 a, Matrix4x4 b) =>
+			new Matrix4x4 { cx = a.Linear (b.cx), cy = a.Linear (b.cy), cz = a.Linear (b.cz), t = a.MultiplyPoint (b.t) };
 	}
 
 	public struct Color

@@ -202,6 +202,14 @@ namespace UnityEngine
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
 		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS (position, rotation, lossyScale);
+		public Matrix4x4 worldToLocalMatrix {
+			get {
+				Vector3 s = lossyScale;
+				Quaternion r = Quaternion.Inverse (rotation);
+				return Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3 (1 / s.x, 1 / s.y, 1 / s.z))
+					* Matrix4x4.TRS (r * -position, r, Vector3.one);
+			}
+		}
 		public Vector3 TransformPoint (Vector3 p) => localToWorldMatrix.MultiplyPoint (p);
 		public Vector3 InverseTransformPoint (Vector3 p)
 		{

@@ -159,9 +159,15 @@ public class ObjectTests : EngineTest
 			}
 			return p;
 		});
+		// The merged mesh is in the parent's own space, wherever the parent stands.
+		parent.transform.position = new Vector3 (10, 0, 5);
+		parent.transform.rotation = Quaternion.Euler (0, 90, 0);
+		parent.transform.localScale = new Vector3 (2, 2, 2);
 		Run (1 / 30f);
 		var mesh = parent.GetComponent<MeshFilter> ().mesh;
-		Assert.Equal (new[] { new Vector3 (1, 0, 0), new Vector3 (2, 0, 0), new Vector3 (1, 0, 1), new Vector3 (0, 0, 2), new Vector3 (1, 0, 2), new Vector3 (0, 0, 3) }, mesh.vertices);
+		var expected = new[] { new Vector3 (1, 0, 0), new Vector3 (2, 0, 0), new Vector3 (1, 0, 1), new Vector3 (0, 0, 2), new Vector3 (1, 0, 2), new Vector3 (0, 0, 3) };
+		Assert.Equal (expected.Length, mesh.vertices.Length);
+		for (int i = 0; i < expected.Length; i++) Near (expected[i], mesh.vertices[i], 1e-4f);
 		Assert.Equal (new[] { 0, 1, 2, 3, 4, 5 }, mesh.triangles);
 		Assert.Same (mesh, parent.GetComponent<MeshCollider> ().sharedMesh);
 		Assert.Same (target, parent.GetComponent<Renderer> ().sharedMaterial);
