@@ -179,8 +179,7 @@ public class Enemy3AI : MonoBehaviour {
 	// back moving zombie
 	void BackMoving()
 	{
-		// Nothing in this class sets shineIs back to false, so from here on Update calls
-		// BackMoving every frame.
+		// While shineIs is set, Update calls BackMoving every frame; after 2 s the zombie chases again.
 		if (!shineIs) 
 		{
 			shineIs = true;
@@ -233,6 +232,15 @@ public class Enemy3AI : MonoBehaviour {
 		{
 			audio.PlayOneShot (zombieAudio[0], 1.0f);
 			timer = 0;
+		}
+
+		// turn off shine
+		shineTimer += Time.deltaTime;
+		if (shineTimer >= 2.0f)
+		{
+			shineIs = false;
+			shineTimer = 0f;
+			enemySight.playerInSight = 1;
 		}
 	}
 

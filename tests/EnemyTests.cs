@@ -164,6 +164,21 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ZombieType3BacksOffForTwoSecondsThenChasesAgain ()
+	{
+		Stage ();
+		var zombie = Zombie (new Vector3 (12, 0, 1.5f), new Vector3 (-1, 0, 0), typeof (Enemy3Sight), typeof (Enemy3AI));
+		var nav = zombie.GetComponent<NavMeshAgent> ();
+		zombie.GetComponent<Enemy3Sight> ().playerInSight = 2;
+		Run (1);
+		Assert.Equal (6, nav.speed);
+		Run (1.5f);
+		Assert.Equal (2, nav.speed);
+		Run (5);
+		Assert.False (Game.life);
+	}
+
+	[Fact]
 	public void J24_GrabbingZombie ()
 	{
 		Stage ();
