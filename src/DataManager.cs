@@ -206,12 +206,12 @@ public class DataManager : Singleton<DataManager>
 	}
 
 	public void ReportAchievement(int no){
-		if (Social.localUser.authenticated) {
+		if (Social.localUser.authenticated && achievementsList != null) {
 			Social.ReportProgress(achievementsList[no-1].id, 100.0 , (bool success) => {});}}
 	
 	
 	public void UnlockAchievement(int no){
-		if (Social.localUser.authenticated) {
+		if (Social.localUser.authenticated && achievementsList != null) {
 			Social.ReportProgress(achievementsList[no-1].id, 0.0 , (bool success) => {});}}
 
 	public void openAchievement(){
@@ -291,8 +291,12 @@ public class DataManager : Singleton<DataManager>
 			BinaryFormatter bf = new BinaryFormatter ();
 			bf.Binder = new PlayerDataBinder ();
 			FileStream file = File.Open (Application.persistentDataPath + "/playerInfo.dat", FileMode.Open);
-			PlayerData data = (PlayerData)bf.Deserialize (file);
-			file.Close ();
+			PlayerData data;
+			try {
+				data = (PlayerData)bf.Deserialize (file);
+			} finally {
+				file.Close ();
+			}
 			clearStage = data.clearStage;
 			nowStage = data.nowStage;
 			beforeStage = data.beforeStage;

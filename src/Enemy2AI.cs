@@ -233,7 +233,6 @@ public class Enemy2AI : MonoBehaviour
             nav.speed = moveSpeed * 1.3f;
 	    }
 
-        nav.speed = moveSpeed;	    
         anim.SetInteger("ZombieStatus", 1);
         // ... set the destination of the nav mesh agent to the player.
         nav.destination = enemySight.personalLastSighting;

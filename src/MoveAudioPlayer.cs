@@ -65,11 +65,12 @@ public class MoveAudioPlayer : MonoBehaviour {
             (transform.rotation.eulerAngles.z < 300.0f && transform.rotation.eulerAngles.z > 240.0f)){
             isDrop = true;
             // The falling clip holds the lock for three clip lengths. During that time, standing
-            // still does not pause it.
+            // still does not pause it, and moving does not start the scraping clip.
             playTime = moveAudio[1].length * 3.0f;
             playingTime = 0.0f;
             audioSource.PlayOneShot(moveAudio[1], 1.0f);
             dropSoundPlayIs = true;
+            isPlayingAudio = true;
           }
         }
 

@@ -68,10 +68,12 @@ public class PauseFunc : MonoBehaviour {
 	}
 																						 
 	void OnApplicationFocus(bool focusStatus) {
+		if (!focusStatus)
 			OnClickPauseBtn();
 	}
 	
 	public void OnClickPauseBtn(){
+		resumeBtnClick = false;
 		pauseScreen.SetActive (true);
 		Time.timeScale = 0;
 	}

@@ -122,7 +122,7 @@ public class SceneFadeInOut : MonoBehaviour {
 		} else {
 			if(fader.color.a >= 0.23f) {
 				heartBitTimer += Time.deltaTime;
-				if(heartBitTimer > 0.5f) {
+				if(heartBitTimer > heartBitDelayTime) {
 					heartBitUp = true;
 					heartBitTimer = 0;
 				}
