@@ -211,11 +211,7 @@ namespace UnityEngine
 			}
 		}
 		public Vector3 TransformPoint (Vector3 p) => localToWorldMatrix.MultiplyPoint (p);
-		public Vector3 InverseTransformPoint (Vector3 p)
-		{
-			Vector3 local = Quaternion.Inverse (rotation) * (p - position), s = lossyScale;
-			return new Vector3 (local.x / s.x, local.y / s.y, local.z / s.z);
-		}
+		public Vector3 InverseTransformPoint (Vector3 p) => worldToLocalMatrix.MultiplyPoint (p);
 		public void LookAt (Vector3 target) => rotation = Quaternion.LookRotation (target - position);
 	}
 
