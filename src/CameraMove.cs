@@ -18,7 +18,7 @@ public class CameraMove : MonoBehaviour {
     target  = GameObject.FindGameObjectWithTag("Player").transform;
     offset = transform.position - target.position;
     transform.position = new Vector3(target.position.x, 14.0f ,target.position.z);
-    defaultRotation = new Quaternion(transform.rotation.x,transform.rotation.y,transform.rotation.z,transform.rotation.w);
+    defaultRotation = transform.rotation;
   }
 
   void Update(){
@@ -54,8 +54,6 @@ public class CameraMove : MonoBehaviour {
       // A centred stick leaves the last rotation unchanged.
       if(joyVec != Vector3.zero){
         Vector3 lookvector = target.position + joyVec*5;
-        Quaternion lookrotation = Quaternion.LookRotation(lookvector);
-        lookrotation.z = 0;
         transform.rotation = Quaternion.Euler(lookvector);
         transform.rotation*=Quaternion.Euler(90, 0, 0);
       }

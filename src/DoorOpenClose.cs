@@ -51,14 +51,11 @@ public class DoorOpenClose : MonoBehaviour {
 			float playerDistance = Vector3.Distance (player.transform.position, transform.position);
 
 			if (!key) {
-				Vector3 direction = player.transform.position - transform.position;
-
 					if (playerDistance < 3.5f) {
 						if (!doorOpenIs) {
 							doorOpenIs = true;
 							anim.SetBool ("IsOpen", true);
-							bool beforeDoorOpenIs = false;
-							beforeDoorOpenIs = blockMove.enabled;
+							bool beforeDoorOpenIs = blockMove.enabled;
 							blockMove.enabled = false;
 							if (beforeDoorOpenIs && !blockMove.enabled) {
 								audioSource.PlayOneShot (sound [1], 1);
@@ -67,15 +64,13 @@ public class DoorOpenClose : MonoBehaviour {
 					} else if (doorOpenIs) {
 						doorOpenIs = false;
 						anim.SetBool ("IsOpen", false);
-						bool beforeDoorOpenIs = true;
-						beforeDoorOpenIs = blockMove.enabled;
+						bool beforeDoorOpenIs = blockMove.enabled;
 						blockMove.enabled = true;
 						if (!beforeDoorOpenIs && blockMove.enabled) {
 							audioSource.PlayOneShot (sound [0], 1);
 						}
 					}
 			} else {
-				Vector3 direction = player.transform.position - transform.position;
 				if (playerDistance < 3.5f) {
 					if (!doorOpenIs && !keySoundIs) {
 						keySoundIs = true;

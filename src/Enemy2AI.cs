@@ -134,9 +134,7 @@ public class Enemy2AI : MonoBehaviour
 		}
 		
 		
-		Vector3 direction = player.position + player.forward * 1.4f;
-		Vector3 destination = direction;
-		nav.destination = destination;
+		nav.destination = player.position + player.forward * 1.4f;
 		nav.Resume();
 
 		anim.SetBool ("AttackIs", true);
@@ -169,8 +167,7 @@ public class Enemy2AI : MonoBehaviour
 
             Quaternion rotation = Quaternion.identity;
             Vector3 pos;
-            Vector3 target = transform.position - player.position;
-			target = player.forward * 8f;
+            Vector3 target = player.forward * 8f;
             if (localPosition.x > 0)
             {
                 rotation = Quaternion.Euler(0f, 50f, 0f);

@@ -64,9 +64,6 @@ public class Enemy2Sight : MonoBehaviour {
             {
                 if (hit.collider.gameObject == player)
                 {
-                    Vector3 playerLastPosition = player.transform.position;
-                    playerLastPosition.y = 0f;
-
 					if(!eventZombieIs)
 					{
 						if (playerScript.isRunState)

@@ -48,7 +48,7 @@ public class Enemy3AI : MonoBehaviour {
 		nav = GetComponent<NavMeshAgent>();
 		
 		// Set the navMeshAgent's speed
-		nav.speed = moveSpeed;;
+		nav.speed = moveSpeed;
 
 
 		// set player target
@@ -140,10 +140,6 @@ public class Enemy3AI : MonoBehaviour {
 	// attack player
 	void Attack()
 	{
-		if (gController.life) 
-		{
-		}
-
 		// Aims 3 units ahead of the way the player faces.
 		Vector3 attackTargetPosition = player.position + player.forward*3.0f;
 
@@ -192,9 +188,8 @@ public class Enemy3AI : MonoBehaviour {
 		Quaternion rotation = Quaternion.identity;
 		Vector3 target;
 
-		Vector3 diff = transform.position - player.position;
 		// The flee offset is 8 units along the player's facing, whatever the zombie's distance.
-		diff = player.forward*8.0f;
+		Vector3 diff = player.forward*8.0f;
 
 		// A zombie on the player's right (local x > 0) turns the offset 40 degrees right. For a
 		// player at the origin facing +z, the target is about (5.14, 0, 6.13).
@@ -211,7 +206,6 @@ public class Enemy3AI : MonoBehaviour {
 
 
 		target = target + player.position;
-		Vector3 TargetPosition = transform.position + transform.forward*(-0.05f);
 
 		nav.destination = target;
 
@@ -312,8 +306,6 @@ public class Enemy3AI : MonoBehaviour {
 		// upper bound, so each axis moves -0.2, -0.1, 0 or 0.1.
 		if(walkTimer >= 0.8f)
 		{
-
-			Quaternion camRotation = Quaternion.LookRotation(player.forward);
 
 			int rotateCount = Random.Range(-2,2);
 			int walkinginc = Random.Range(-2,2);

@@ -85,16 +85,9 @@ public class Enemy3Sight : MonoBehaviour {
 		while(true)
 		{
 
-			// Create a vector from the enemy to the player and store the angle between it and forward.
-			Vector3 direction = player.transform.position - transform.position;
-			float angle = Vector3.Angle(direction, transform.forward);
-			
-
 			// set zombie state
 			playerInSight = 1;// zombie moving state
 			
-			Vector3 playerDirection = (transform.position - player.transform.position);
-			float playerAngle = Vector3.Angle(playerDirection, player.transform.forward);
 			float playerDistance = Vector3.Distance(transform.position, player.transform.position);
 			
 			// zombie attack
@@ -103,8 +96,6 @@ public class Enemy3Sight : MonoBehaviour {
 				playerInSight = 3; // zombie attack state
 			}
 			// find last player position
-			Vector3 playerLastPosition = player.transform.position;
-			playerLastPosition.y = 0;
 			personalLastSighting = player.transform.position;
 			
 			yield return new WaitForSeconds (waitTime);

@@ -50,7 +50,7 @@ public class EnemyAI : MonoBehaviour {
 		nav = GetComponent<NavMeshAgent>();
 		
 		// Set the navMeshAgent's speed
-		nav.speed = moveSpeed;;
+		nav.speed = moveSpeed;
 
 		// set player target
 		if(enemySight.eventZombieIs)
@@ -87,7 +87,7 @@ public class EnemyAI : MonoBehaviour {
 	{
 		// Integer Random.Range excludes 200, so the delay is 0 to 1.99 s. Zombies placed together
 		// therefore do not animate in step.
-		float delayTime = (float)Random.Range (0, 200) * 0.01f;
+		float delayTime = Random.Range (0, 200) * 0.01f;
 
 		yield return new WaitForSeconds (delayTime);
 		anim.Play (0);

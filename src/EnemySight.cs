@@ -51,7 +51,7 @@ public class EnemySight : MonoBehaviour {
 
 		// Random.Range(0, 20) gives 0 to 19, so the wait is 0.90 to 1.09 s. This spreads the
 		// checks of several zombies apart.
-		float waitTime = 0.9f + ((float)Random.Range (0, 20) *0.01f);
+		float waitTime = 0.9f + (Random.Range (0, 20) *0.01f);
 		StartCoroutine(CheckPlayer(waitTime));
 	}
 
@@ -73,10 +73,6 @@ public class EnemySight : MonoBehaviour {
 				{
 					if(hit.collider.gameObject == player)
 					{
-						// find last player position
-						Vector3 playerLastPosition = player.transform.position;
-						playerLastPosition.y = 0;
-						
 						if(!eventZombieIs)
 						{
 							// Only normal zombies get here, since playerScript stays null for
@@ -98,8 +94,6 @@ public class EnemySight : MonoBehaviour {
 						}
 						
 						// zombie attack state
-						Vector3 playerDirection = (transform.position - player.transform.position);
-						float playerAngle = Vector3.Angle(playerDirection, player.transform.forward);
 						float playerDistance = Vector3.Distance(transform.position, player.transform.position);
 						
 						// zombie attack

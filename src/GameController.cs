@@ -100,19 +100,19 @@ public class GameController : MonoBehaviour {
 				}
 				if (enemyDistance < enemyAlertDistance) {
 					alertTimer += Time.deltaTime;
-					if ( (enemyDistance) > 9 ) {
+					if (enemyDistance > 9) {
 						if (alertTimer > 1.6f) {
 							audioSource.PlayOneShot(audioClip[1],0.6f);
 							alertTimer = 0;
 						}
 						fadeOut.HeartBit(1);
-					} else if ((enemyDistance) > 6) {
+					} else if (enemyDistance > 6) {
 						if (alertTimer > 1.2f) {
 							audioSource.PlayOneShot(audioClip[1],0.8f);
 							alertTimer = 0;
 						}
 						fadeOut.HeartBit(2);
-					} else if ((enemyDistance) <= 6) {
+					} else if (enemyDistance <= 6) {
 						if (alertTimer > 0.6f) {
 							audioSource.PlayOneShot(audioClip[1],1);
 							alertTimer = 0;

@@ -124,9 +124,8 @@ public class LightBlock : MonoBehaviour
 		for (int i = -35; i < 35; i += detail)
 		{
 			verts newVert = new verts();//ライトメッシュ作成用verts
-			int degree = i;//投げるレイを変える
 			Vector3 rayVector = this.transform.forward * 13.0f;//光の長さ
-			Quaternion bikRot = Quaternion.Euler(0.0f, degree, 0.0f);//向きを変える
+			Quaternion bikRot = Quaternion.Euler(0.0f, i, 0.0f);//向きを変える
 
 			Vector3 direction = bikRot * rayVector;//向き
 

@@ -234,7 +234,6 @@ public class PlayerMove : MonoBehaviour {
 							isDrag = true;
 							dragBeforePosition = Vector3.zero;
 							DragTurning (Input.touches[0].position);
-							isDrag = true;
 						}
 
 					}

@@ -47,7 +47,7 @@ public class SceneFadeInOut : MonoBehaviour {
 		} else {
 			stageCommentText.font = enFont;
 		}
-		stageCommentText.text = ""+Singleton<DataManager>.Instance.stageNameList[Singleton<DataManager>.Instance.nowStage]+"";
+		stageCommentText.text = (string)Singleton<DataManager>.Instance.stageNameList[Singleton<DataManager>.Instance.nowStage];
 		
 		timer = 0;
 		playTime = Time.time;
@@ -249,7 +249,7 @@ public class SceneFadeInOut : MonoBehaviour {
 		
 		if(fader.color.a >= 0.95f) {
 			
-			Singleton<DataManager>.Instance.GameFail(Singleton<DataManager>.Instance.nowStage, Time.time - playTime, player.transform.position.x, (player.transform.position.z));      //        변경값(플레이어 추가)
+			Singleton<DataManager>.Instance.GameFail(Singleton<DataManager>.Instance.nowStage, Time.time - playTime, player.transform.position.x, player.transform.position.z);      //        변경값(플레이어 추가)
 				Application.LoadLevel((string)Singleton<DataManager>.Instance.stageList[Singleton<DataManager>.Instance.nowStage]);          
 			
 		}

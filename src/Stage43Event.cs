@@ -25,7 +25,7 @@ public class Stage43Event : MonoBehaviour {
 
 	void CreateZombie()
 	{
-		GameObject obj = ((GameObject)(Instantiate (zombie3, target.transform.position, Quaternion.Euler(0,0,0))));
+		Instantiate (zombie3, target.transform.position, Quaternion.Euler(0,0,0));
 	}
 
 }
