@@ -55,18 +55,18 @@ public class DoorOpenClose : MonoBehaviour {
 						if (!doorOpenIs) {
 							doorOpenIs = true;
 							anim.SetBool ("IsOpen", true);
-							bool beforeDoorOpenIs = blockMove.enabled;
+							bool beforeBlockIs = blockMove.enabled;
 							blockMove.enabled = false;
-							if (beforeDoorOpenIs && !blockMove.enabled) {
+							if (beforeBlockIs && !blockMove.enabled) {
 								audioSource.PlayOneShot (sound [1], 1);
 							}
 						}
 					} else if (doorOpenIs) {
 						doorOpenIs = false;
 						anim.SetBool ("IsOpen", false);
-						bool beforeDoorOpenIs = blockMove.enabled;
+						bool beforeBlockIs = blockMove.enabled;
 						blockMove.enabled = true;
-						if (!beforeDoorOpenIs && blockMove.enabled) {
+						if (!beforeBlockIs && blockMove.enabled) {
 							audioSource.PlayOneShot (sound [0], 1);
 						}
 					}

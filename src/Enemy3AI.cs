@@ -307,10 +307,10 @@ public class Enemy3AI : MonoBehaviour {
 		if(walkTimer >= 0.8f)
 		{
 
-			int rotateCount = Random.Range(-2,2);
-			int walkinginc = Random.Range(-2,2);
+			int shakeX = Random.Range(-2,2);
+			int shakeZ = Random.Range(-2,2);
 
-			cameraObject.transform.position = new Vector3(cameraObject.transform.position.x + rotateCount*0.1f, cameraObject.transform.position.y, cameraObject.transform.position.z + walkinginc*0.1f);
+			cameraObject.transform.position = new Vector3(cameraObject.transform.position.x + shakeX*0.1f, cameraObject.transform.position.y, cameraObject.transform.position.z + shakeZ*0.1f);
 
 			// The reset comes only after 0.9, so the jolt lasts about a tenth of each 0.9 s cycle.
 			if(walkTimer >= 0.9f)

@@ -42,20 +42,20 @@ public class EventTarget : MonoBehaviour {
 	void Move() {
 		if(isMoveState){
 			Vector3 vectorToTarget = hitPosition.transform.position - transform.position;
-			Vector3 vector = new Vector3(vectorToTarget.x, 0, vectorToTarget.z);
+			Vector3 flatVectorToTarget = new Vector3(vectorToTarget.x, 0, vectorToTarget.z);
 			
-			Vector3 newVectorToTarget = transform.position + vector;
+			Vector3 moveTo = transform.position + flatVectorToTarget;
 
 			float speed = 3.0f;
 			
-			Vector3 newPos = Vector3.MoveTowards (transform.position, newVectorToTarget,
+			Vector3 newPos = Vector3.MoveTowards (transform.position, moveTo,
 	           	speed * Time.deltaTime);
 			
 			movement.Set(newPos.x - transform.position.x, 0, newPos.z - transform.position.z);
 			
 			transform.position = transform.position + movement;
 			
-			if(newPos == newVectorToTarget) {
+			if(newPos == moveTo) {
 				isMoveState = false;
 			}
 		}

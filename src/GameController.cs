@@ -91,11 +91,11 @@ public class GameController : MonoBehaviour {
 			if (zombie.Count > 0) {
 				for (int i = 0; i < zombie.Count; i++) {
 					GameObject temp = zombie [i] as GameObject;
-					float tempFloat = Vector3.Distance (temp.transform.position, player.transform.position);
+					float distance = Vector3.Distance (temp.transform.position, player.transform.position);
 					if (i == 0) {
-						enemyDistance = tempFloat;
-					} else if (enemyDistance > tempFloat) {
-						enemyDistance = tempFloat;
+						enemyDistance = distance;
+					} else if (enemyDistance > distance) {
+						enemyDistance = distance;
 					}
 				}
 				if (enemyDistance < enemyAlertDistance) {

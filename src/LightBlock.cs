@@ -125,16 +125,16 @@ public class LightBlock : MonoBehaviour
 		{
 			verts newVert = new verts();//ライトメッシュ作成用verts
 			Vector3 rayVector = this.transform.forward * 13.0f;//光の長さ
-			Quaternion bikRot = Quaternion.Euler(0.0f, i, 0.0f);//向きを変える
+			Quaternion rayRotation = Quaternion.Euler(0.0f, i, 0.0f);//向きを変える
 
-			Vector3 direction = bikRot * rayVector;//向き
+			Vector3 direction = rayRotation * rayVector;//向き
 
-			RaycastHit m_hit;//レイを飛ばす
+			RaycastHit hit;//レイを飛ばす
 
 			// Rays start 2.5 units above this object.
-			if (Physics.Raycast (this.transform.position + this.transform.up * 2.5f, direction, out m_hit, direction.magnitude, 1 << LayerMask.NameToLayer("Stage"))) {
+			if (Physics.Raycast (this.transform.position + this.transform.up * 2.5f, direction, out hit, direction.magnitude, 1 << LayerMask.NameToLayer("Stage"))) {
 				//もしなにかに違ったなら、xyz情報を登録
-				newVert.pos = m_hit.point;
+				newVert.pos = hit.point;
 			}
 			else
 			{

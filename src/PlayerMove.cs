@@ -154,14 +154,14 @@ public class PlayerMove : MonoBehaviour {
 		if(!gController.stageClear){
 			var horizontal = UltimateJoystick.GetPosition("MoveController").x;
 			var vertical = UltimateJoystick.GetPosition("MoveController").y;
-			var position = UltimateJoystick.GetDistance("MoveController");
+			var distance = UltimateJoystick.GetDistance("MoveController");
 
 			if (horizontal == 0 && vertical == 0) {
 				isMoveState = false;
 				isRunState = false;
 			} else {
 				isMoveState = true;
-				if (position > 0.8f) {
+				if (distance > 0.8f) {
 					isRunState = true;
 				} else {
 					isRunState = false;
@@ -300,9 +300,9 @@ public class PlayerMove : MonoBehaviour {
 
 		if (turnDirection != Vector3.zero) {
 			Light playerLight2 = GetComponentInChildren<Light> ();
-			Vector3 light4LookDirection = transform.position + (turnDirection * 5) - playerLight2.transform.position + (transform.forward*1.3f);
-			Quaternion newRotationLigth4 = Quaternion.LookRotation (light4LookDirection);
-			playerLight2.transform.rotation = newRotationLigth4;
+			Vector3 lightLookDirection = transform.position + (turnDirection * 5) - playerLight2.transform.position + (transform.forward*1.3f);
+			Quaternion newLightRotation = Quaternion.LookRotation (lightLookDirection);
+			playerLight2.transform.rotation = newLightRotation;
 		}
 
 	}
@@ -338,14 +338,14 @@ public class PlayerMove : MonoBehaviour {
 		if (Physics.Raycast (camRay, out floorHit, camRayLength, floorMask)) {
 			Light playerLight2 = GetComponentInChildren<Light> ();
 			if (Singleton<DataManager>.Instance.lightControl == 1) {
-				Vector3 light4LookDirection = floorHit.point - playerLight2.transform.position + (transform.forward * -1.3f);
-				light4LookDirection = new Vector3 (light4LookDirection.x * -1, light4LookDirection.y, light4LookDirection.z * -1);
-				Quaternion newRotationLigth4 = Quaternion.LookRotation (light4LookDirection);
-				playerLight2.transform.rotation = newRotationLigth4;
+				Vector3 lightLookDirection = floorHit.point - playerLight2.transform.position + (transform.forward * -1.3f);
+				lightLookDirection = new Vector3 (lightLookDirection.x * -1, lightLookDirection.y, lightLookDirection.z * -1);
+				Quaternion newLightRotation = Quaternion.LookRotation (lightLookDirection);
+				playerLight2.transform.rotation = newLightRotation;
 			} else {
-				Vector3 light4LookDirection = floorHit.point - playerLight2.transform.position + (transform.forward * 2);
-				Quaternion newRotationLigth4 = Quaternion.LookRotation (light4LookDirection);
-				playerLight2.transform.rotation = newRotationLigth4;
+				Vector3 lightLookDirection = floorHit.point - playerLight2.transform.position + (transform.forward * 2);
+				Quaternion newLightRotation = Quaternion.LookRotation (lightLookDirection);
+				playerLight2.transform.rotation = newLightRotation;
 			}
 		}
 	}
@@ -362,15 +362,15 @@ public class PlayerMove : MonoBehaviour {
 	void Animating(){
 		if (isMoveState && !gController.stageClear) {
 			moveStartIs = true;
-			newnewFootStepAnimation ();
+			FootStepAnimation ();
 		} else {
 			anim.SetInteger ("PlayerAniStatus", 0);
 			if (moveStartIs) {
 				moveLastIs = true;
-				newnewLastFootStepAnimation1 ();
+				LastFootStepStart ();
 			}
 			if (moveLastIs) {
-				newnewLastFootStepAnimation2 ();
+				LastFootStepAnimation ();
 			}
 		}
 	}
@@ -380,7 +380,7 @@ public class PlayerMove : MonoBehaviour {
 	private bool moveLastIs;
 	private float repeatTime = 0.32f;
 
-	void newnewFootStepAnimation(){
+	void FootStepAnimation(){
 		timer += Time.deltaTime;
 		if (isRunState) {
 			repeatTime = 0.4f;
@@ -391,18 +391,18 @@ public class PlayerMove : MonoBehaviour {
 		}
 
 		if (leftFootStepCount == rightFootStepCount) {
-			Vector3 newPosition2 = playerRigidbody.position;
-			newPosition2.y=0;
+			Vector3 footPosition = playerRigidbody.position;
+			footPosition.y=0;
 			GameObject tmpObject = footStepLeftImage [0];
-			tmpObject.transform.position = Vector3.Lerp (tmpObject.transform.position, newPosition2, 0.2f);
+			tmpObject.transform.position = Vector3.Lerp (tmpObject.transform.position, footPosition, 0.2f);
 			footPrintRotationEuler = Quaternion.LookRotation (movement).eulerAngles;
 			footPrintRotationEuler.x = 90;
 			tmpObject.transform.rotation = Quaternion.Euler (footPrintRotationEuler);
 		} else {
-			Vector3 newPosition2 = playerRigidbody.position;
-			newPosition2.y=0;
+			Vector3 footPosition = playerRigidbody.position;
+			footPosition.y=0;
 			GameObject tmpObject = footStepRightImage [0];
-			tmpObject.transform.position = Vector3.Lerp (tmpObject.transform.position, newPosition2, 0.2f);
+			tmpObject.transform.position = Vector3.Lerp (tmpObject.transform.position, footPosition, 0.2f);
 			footPrintRotationEuler = Quaternion.LookRotation (movement).eulerAngles;
 			footPrintRotationEuler.x = 90;
 			tmpObject.transform.rotation = Quaternion.Euler (footPrintRotationEuler);
@@ -435,7 +435,7 @@ public class PlayerMove : MonoBehaviour {
 	}
 
 
-	void newnewLastFootStepAnimation1(){
+	void LastFootStepStart(){
 		moveStartIs = false;
 		footStepSoundCount++;
 		if (footStepSoundCount > 3) {
@@ -460,7 +460,7 @@ public class PlayerMove : MonoBehaviour {
 	}
 
 
-	void newnewLastFootStepAnimation2(){
+	void LastFootStepAnimation(){
 		timer += Time.deltaTime;
 		repeatTime = 0.3f;
 		if (leftFootStepCount == rightFootStepCount) {
@@ -499,7 +499,7 @@ public class PlayerMove : MonoBehaviour {
 	}
 
 	private ArrayList footPrintList = new ArrayList();
-	void newFootStepAnimation(){
+	void TrailFootStepAnimation(){
 		timer += Time.deltaTime;
 		if (isRunState) {
 			repeatTime = 0.33f;
@@ -511,10 +511,10 @@ public class PlayerMove : MonoBehaviour {
 
 		if (timer >= repeatTime) {
 			if (leftFootStepCount == rightFootStepCount) {
-				Vector3 newPosition2 = playerRigidbody.position;
-				newPosition2.y=0;
+				Vector3 footPosition = playerRigidbody.position;
+				footPosition.y=0;
 				GameObject tmpObject = footStepLeftImage [leftFootStepCount];
-				tmpObject.transform.position = newPosition2;
+				tmpObject.transform.position = footPosition;
 				if (nav.path.corners.Length > 2) {
 					footPrintRotationEuler = Quaternion.LookRotation (nav.path.corners [1] - transform.position).eulerAngles;
 				} else {
@@ -529,10 +529,10 @@ public class PlayerMove : MonoBehaviour {
 					leftFootStepCount = 0;
 				}
 			} else {
-				Vector3 newPosition2 = playerRigidbody.position;
-				newPosition2.y=0;
+				Vector3 footPosition = playerRigidbody.position;
+				footPosition.y=0;
 				GameObject tmpObject = footStepRightImage [rightFootStepCount];
-				tmpObject.transform.position = newPosition2;
+				tmpObject.transform.position = footPosition;
 				if (nav.path.corners.Length > 2) {
 					footPrintRotationEuler = Quaternion.LookRotation (nav.path.corners [1] - transform.position).eulerAngles;
 				} else {
@@ -563,7 +563,7 @@ public class PlayerMove : MonoBehaviour {
 		}
 	}
 
-	void newLastFootStepAnimation(){
+	void TrailLastFootStepAnimation(){
 		timer += Time.deltaTime;
 		repeatTime = 0.3f;
 		if (timer >= repeatTime) {

@@ -369,11 +369,11 @@ public class StageController : MonoBehaviour {
 		Singleton<DataManager>.Instance.openAchievement ();
 	}
 
-	void OpenStage(int name)
+	void OpenStage(int stageNo)
 	{
 		isEnter = true;
 
-		Singleton<DataManager>.Instance.nowStage = name;
+		Singleton<DataManager>.Instance.nowStage = stageNo;
 	}
 
 	void AutoMove()

@@ -24,13 +24,13 @@ public class lightChangeScript : MonoBehaviour {
 	/// <summary>
 	/// Starts true, so the first click hides NewLight and enables the player's own light.
 	/// </summary>
-	private bool newlight = true;
+	private bool newLightIs = true;
 
 	public void OnClickStartBtn()
 	{
-		newlight = !newlight;
+		newLightIs = !newLightIs;
 
-		if (newlight) 
+		if (newLightIs) 
 		{
 			newLight.SetActive(true);
 			playerLight.enabled = false;
