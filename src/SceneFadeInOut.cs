@@ -19,7 +19,7 @@ public class SceneFadeInOut : MonoBehaviour {
 	
 	public Font krFont, enFont, jpFont;
 	
-	public GameObject player;		  // 변경값(플레이어 추가)
+	public GameObject player;
 	
 	private float heartBitSpeed =1f;
 	private bool heartBitUp = true;
@@ -56,7 +56,7 @@ public class SceneFadeInOut : MonoBehaviour {
 		
 		sceneStartingDelay = 0;
 		
-		player = GameObject.FindGameObjectWithTag("Player");	       // 변경값(플레이어 추가)
+		player = GameObject.FindGameObjectWithTag("Player");
 		
 	}
 	
@@ -249,7 +249,7 @@ public class SceneFadeInOut : MonoBehaviour {
 		
 		if(fader.color.a >= 0.95f) {
 			
-			Singleton<DataManager>.Instance.GameFail(Singleton<DataManager>.Instance.nowStage, Time.time - playTime, player.transform.position.x, player.transform.position.z);      //        변경값(플레이어 추가)
+			Singleton<DataManager>.Instance.GameFail(Singleton<DataManager>.Instance.nowStage, Time.time - playTime, player.transform.position.x, player.transform.position.z);
 				Application.LoadLevel((string)Singleton<DataManager>.Instance.stageList[Singleton<DataManager>.Instance.nowStage]);          
 			
 		}
