@@ -95,7 +95,7 @@ public class EventTarget : MonoBehaviour {
 						footStepSoundCount = 0;
 					}
 				
-				audioSource.pitch = 1 + (Random.Range(0,8)) * 0.01f;
+				audioSource.pitch = 1 + Random.Range(0,8) * 0.01f;
 				audioSource.PlayOneShot(footStep[footStepSoundCount], 1);
 				timer = 0;
 			}
